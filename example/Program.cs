@@ -18,15 +18,14 @@ class Events : MonoBehaviour
 
 static class Program
 {
-    static string loaded;
     static readonly List<string> effects = new List<string>();
 
     static void Main()
     {
-        SceneManager.AddScene("Title", BuildTitle);
-        SceneManager.AddScene("StageSelect", BuildStageSelect);
-        SceneManager.AddScene("MainGame", BuildMainGame);
-        SceneManager.AddScene("Result", BuildResult);
+        foreach ((string name, Action build) in new (string, Action)[] { ("Title", BuildTitle), ("StageSelect", BuildStageSelect), ("MainGame", BuildMainGame), ("Result", BuildResult) })
+        {
+            SceneManager.AddScene(name, () => { Console.WriteLine("scene " + name); build(); });
+        }
         SceneManager.LoadScene("Title");
         Step(null);
         string line;
@@ -75,16 +74,10 @@ static class Program
         }
     }
 
-    // One frame of 1/60 s, with the pointer's input given; it tells of a new scene and keeps the
-    // effects that were played.
+    // One frame of 1/60 s, with the pointer's input given; it keeps the effects that were played.
     static void Step(Action input)
     {
         Engine.Frame(1f / 60f, input);
-        if (Engine.scene != loaded)
-        {
-            loaded = Engine.scene;
-            Console.WriteLine("scene " + loaded);
-        }
         foreach (AudioSource source in Engine.objects.Select(go => go.GetComponent<AudioSource>()).Where(a => a != null))
         {
             effects.AddRange(source.played.Select(clip => clip.name));
