@@ -106,6 +106,11 @@ static class Program
         {
             return;
         }
+        if (from.down == null || (to != null && to.enter == null))
+        {
+            Console.WriteLine("not a piece");
+            return;
+        }
         Image image = from.GetComponent<Image>();
         Step(() => { Point(from); from.enter(image); from.down(image); });
         Step(() =>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -7,14 +8,23 @@ using Xunit;
 
 // Each test starts the game as a user does, in a folder of its own (its own PlayerPrefs.txt), types
 // commands and reads the screens that `show` prints.
-public class JobTests
+public class JobTests : IDisposable
 {
+    readonly List<string> folders = new List<string>();
     const string ToStageSelect = "click StartButton\nwait 2.2\n";
     const string ToStage1 = ToStageSelect + "click Stage1\nwait 2.2\n";
 
-    static string Play(string commands, string prefs = null, string folder = null)
+    string Folder()
     {
-        folder ??= Directory.CreateTempSubdirectory("puzzle").FullName;
+        folders.Add(Directory.CreateTempSubdirectory("puzzle").FullName);
+        return folders[^1];
+    }
+
+    public void Dispose() => folders.ForEach(folder => Directory.Delete(folder, true));
+
+    string Play(string commands, string prefs = null, string folder = null)
+    {
+        folder ??= Folder();
         if (prefs != null)
         {
             File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"), prefs);
@@ -213,7 +223,7 @@ public class JobTests
     [Fact]
     public void AFullBoardClearsStopsTheTimerAndGoesToTheResult()
     {
-        string folder = Directory.CreateTempSubdirectory("puzzle").FullName;
+        string folder = Folder();
         string output = Play(ToStage1 + "wait 1\n" + Solve(15) + "show\ndrag random15 player#15\nshow\nwait 2\nshow\nwait 2.2", null, folder);
         string[] shows = Shows(output);
         Assert.Contains("game_clear_image (0, 0)\n", shows[0]);
@@ -237,7 +247,7 @@ public class JobTests
     [Fact]
     public void TheResultShowsAndKeepsAFirstTimeAcrossARestart()
     {
-        string folder = Directory.CreateTempSubdirectory("puzzle").FullName;
+        string folder = Folder();
         string[] shows = Shows(Play(ToStage1 + Solve(16) + "wait 4.2\nshow\nclick RetryButton\nwait 2.2\nshow\nclick SceneBackButton\nwait 2.2\nclick Stage1\nwait 2.2\n"
             + Solve(16) + "wait 4.2\nclick NextSceneButton\nwait 2.2\nshow", null, folder));
         Assert.Contains("s_stage_image (0, 150) stage01", shows[0]);
@@ -256,7 +266,7 @@ public class JobTests
     [InlineData("BestTime0000=100", "", "完成時間　0分1秒\" color(1, 0, 0, 1)\n", "BestTime0000=1")]
     public void TheBestTimeChangesOnlyForAFasterClear(string best, string delay, string shown, string kept)
     {
-        string folder = Directory.CreateTempSubdirectory("puzzle").FullName;
+        string folder = Folder();
         Assert.Contains(shown, Shows(Play(ToStage1 + delay + Solve(16) + "wait 4.2\nshow", best, folder))[0]);
         Assert.Contains(kept + "\n", Prefs(folder));
     }
