@@ -58,7 +58,7 @@ static class Program
                     if (button != null) Step(() => { button.UpButton(); button.GetComponent<Events>().click(); });
                     break;
                 case "drag":
-                    Drag(Find<Events>(words[1]), words[2] == "none" ? null : Find<Events>(words[2]), words[2] == "none");
+                    Drag(words[1], words[2]);
                     break;
                 case "show":
                     Show();
@@ -100,9 +100,11 @@ static class Program
 
     // Press on a piece, one frame with the pointer over the target (or outside every cell), then
     // release there.
-    static void Drag(Events from, Events to, bool outside)
+    static void Drag(string fromName, string toName)
     {
-        if (from == null || (to == null && !outside))
+        Events from = Find<Events>(fromName);
+        Events to = toName == "none" ? null : Find<Events>(toName);
+        if (from == null || (to == null && toName != "none"))
         {
             return;
         }

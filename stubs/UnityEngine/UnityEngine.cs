@@ -65,8 +65,8 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-        public bool activeSelf { get; private set; } = true;
-        public bool activeInHierarchy => !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        bool activeSelf = true;
+        internal bool activeInHierarchy => !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
@@ -263,13 +263,12 @@ namespace UnityEngine
         }
     }
 
+    // The scripts draw only over the whole screen, so no corner is kept.
     public struct Rect
     {
-        public float xMin, yMin, xMax, yMax;
-
         public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
         {
-            return new Rect { xMin = xmin, yMin = ymin, xMax = xmax, yMax = ymax };
+            return new Rect();
         }
     }
 
