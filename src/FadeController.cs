@@ -131,7 +131,8 @@ public class FadeController : MonoBehaviour
 			yield return null;
 		}
 		
-		//フェード終了後は、このゲームオブジェクトを破棄する
+		//フェード終了後は、テクスチャとこのゲームオブジェクトを破棄する
+		Destroy(fadeTexture);
 		Destroy(this.gameObject);
 	}
 }

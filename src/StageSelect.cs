@@ -161,6 +161,7 @@ public class StageSelect : MonoBehaviour
         {
             sounds.OnSE(1);
             next_page_move = true;
+            back_page_move = false;
             // The start position is recaptured on every press, so a press during a slide moves one
             // page from wherever the canvas is at that moment.
             page_pos = stage_canvas.transform.position.x;
@@ -174,6 +175,7 @@ public class StageSelect : MonoBehaviour
         {
             sounds.OnSE(1);
             back_page_move = true;
+            next_page_move = false;
             page_pos = stage_canvas.transform.position.x;
         }
     }

@@ -27,11 +27,12 @@ namespace UnityEngine
             return clone;
         }
 
-        public static void Destroy(GameObject obj)
+        // A texture holds no engine memory here, so only a scene object and what lies under it go.
+        public static void Destroy(Object obj)
         {
             foreach (GameObject go in GameObject.all.ToArray())
             {
-                if (go.IsUnder(obj))
+                if (go.IsUnder(obj as GameObject))
                 {
                     go.destroyed = true;
                     GameObject.all.Remove(go);
