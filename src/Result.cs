@@ -363,11 +363,10 @@ public class Result : MonoBehaviour
         timeText = "Time" + string.Format("{0:D4}", (stage_num - 1));
         // A missing key reads as 0 and shows as 0分0秒.
         alltime = PlayerPrefs.GetInt(timeText);
-        // The stored value is total seconds; the variables named hour and minute actually hold
-        // minutes and seconds, e.g. 135 gives 2分15秒.
-        int hour = alltime / 60;    //合計秒÷60
-        int minute = alltime % 60;  //合計秒÷60の余り
-        time.text = "完成時間　" + hour.ToString() + "分" + minute.ToString() + "秒";
+        // The stored value is total seconds, e.g. 135 gives 2分15秒.
+        int minute = alltime / 60;  //合計秒÷60
+        int second = alltime % 60;  //合計秒÷60の余り
+        time.text = "完成時間　" + minute.ToString() + "分" + second.ToString() + "秒";
 
         //ベストタイム
         string bestTimeText;//時間保存するための

@@ -51,9 +51,9 @@ public class StageSelect : MonoBehaviour
             }
             else
             {
-                int hour = bestTime / 60;    //合計秒÷60
-                int minute = bestTime % 60;  //合計秒÷60の余り
-                time[i].text = "完成時間\n" + hour.ToString() + "分" + minute.ToString() + "秒";
+                int minute = bestTime / 60;  //合計秒÷60
+                int second = bestTime % 60;  //合計秒÷60の余り
+                time[i].text = "完成時間\n" + minute.ToString() + "分" + second.ToString() + "秒";
             }
         }
         sounds.OnBGM();
