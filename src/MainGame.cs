@@ -481,8 +481,8 @@ public class MainGame : MonoBehaviour
                     {
                         // The clear time is stored under "Time" plus the stage index, not under
                         // the "BestTime" key read in Start.
-                        string bestTime_key = string.Format("Time{0:D4}", stage_num - 1);
-                        PlayerPrefs.SetInt(bestTime_key, timer_count);
+                        string time_key = string.Format("Time{0:D4}", stage_num - 1);
+                        PlayerPrefs.SetInt(time_key, timer_count);
                         PlayerPrefs.Save();
                         StartCoroutine("GameEnd");
                     }
