@@ -94,11 +94,11 @@ public class Title : MonoBehaviour
 
         }
 
-        int lt;
-        lt = dt.Hour;
+        int hour;
+        hour = dt.Hour;
 
         //時間によってランダムでしゃべる言葉を変える。
-        if (lt >= 4 && lt < 10)
+        if (hour >= 4 && hour < 10)
         {
             // The upper bound is exclusive, so 7 picks among cases 0 to 6; each Range bound must
             // equal the number of lines in its branch.
@@ -132,7 +132,7 @@ public class Title : MonoBehaviour
                 talk.text = "今日も一日頑張ろう！";
             }
         }
-        else if (lt >= 10 && lt < 17)
+        else if (hour >= 10 && hour < 17)
         {
             int num = UnityEngine.Random.Range(0, 5);
             if (num == 0)
@@ -156,7 +156,7 @@ public class Title : MonoBehaviour
                 talk.text = "お昼ごはんは何を食べたの？";
             }
         }
-        else if (lt >= 17 && lt < 24)
+        else if (hour >= 17 && hour < 24)
         {
             int num = UnityEngine.Random.Range(0, 5);
             if (num == 0)
@@ -181,7 +181,7 @@ public class Title : MonoBehaviour
             }
 
         }
-        else if (lt >= 0 && lt < 4)
+        else if (hour >= 0 && hour < 4)
         {
             int num = UnityEngine.Random.Range(0, 3);
             if (num == 0)
