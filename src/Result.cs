@@ -398,11 +398,11 @@ public class Result : MonoBehaviour
     /// The BGM fade-out is started before the fade object is spawned; the fade object is left to
     /// load the named scene after scene_time.
     /// </summary>
-    private void FadeScene(string str)
+    private void FadeScene(string scene_name)
     {
         sounds.OffBGM();
         GameObject fade = Instantiate(fade_obj);
-        fade.GetComponent<FadeController>().nextScene = str;
+        fade.GetComponent<FadeController>().nextScene = scene_name;
         fade.GetComponent<FadeController>().FadeTime = scene_time;
     }
 
