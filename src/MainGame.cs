@@ -120,7 +120,7 @@ public class MainGame : MonoBehaviour
 			for (int i = 0; i < 16; i++) {
 				// Row-major layout: for i=5 the column is 1 and the row is 1, so the cell sits at
 				// (-720+160, 340-120) = (-560, 220).
-				base_picture [i] = Instantiate (base_image, new Vector3 (-720.0f + 160.0f * (i % 4), 340.0f - 120.0f * (i / 4), 0.0f), Quaternion.identity) as GameObject;
+				base_picture [i] = Instantiate (base_image, new Vector3 (-720.0f + 160.0f * (i % 4), 340.0f - 120.0f * (i / 4), 0.0f), Quaternion.identity);
 				base_picture [i].transform.SetParent (base_image.transform.parent);
 				base_picture [i].GetComponent<Image> ().sprite = stage_image.pictures [i].sprite;
 				base_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (160, 120);
@@ -128,7 +128,7 @@ public class MainGame : MonoBehaviour
 			for (int i = 0; i < 16; i++) {
 				// The player board uses the same rows as the base board but is shifted right, so
 				// cell i on both boards is the same spot in the picture.
-				player_picture [i] = Instantiate (player_image, new Vector3 (10.0f + 160.0f * (i % 4), 340.0f - 120.0f * (i / 4), 0.0f), Quaternion.identity) as GameObject;
+				player_picture [i] = Instantiate (player_image, new Vector3 (10.0f + 160.0f * (i % 4), 340.0f - 120.0f * (i / 4), 0.0f), Quaternion.identity);
 				player_picture [i].transform.SetParent (player_image.transform.parent);
 				player_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (160, 120);
 				// The name "player" is what lets the enter and exit handlers resize the dragged
@@ -146,7 +146,7 @@ public class MainGame : MonoBehaviour
 				picture_num [i] = random_num;
 				// Tray slot k is placed on a grid 8 wide, for example slot 9 is at column 1, row
 				// 1: (-500, -350).
-				random_picture [random_num] = Instantiate (player_image, new Vector3 (-700.0f + 200.0f * (random_num % 8), -210.0f - 140.0f * (random_num / 8), 0.0f), Quaternion.identity) as GameObject;
+				random_picture [random_num] = Instantiate (player_image, new Vector3 (-700.0f + 200.0f * (random_num % 8), -210.0f - 140.0f * (random_num / 8), 0.0f), Quaternion.identity);
 				random_picture [random_num].transform.SetParent (player_image.transform.parent);
 				// Tray slot random_num gets the sprite of piece i, so matching sprite names on the
 				// boards later shows correct placement.
@@ -166,13 +166,13 @@ public class MainGame : MonoBehaviour
 			random_flg = new bool[20];
 			picture_num = new int[20];
 			for (int i = 0; i < 20; i++) {
-				base_picture [i] = Instantiate (base_image, new Vector3 (-752.0f + 128.0f * (i % 5), 370.0f - 120.0f * (i / 5), 0.0f), Quaternion.identity) as GameObject;
+				base_picture [i] = Instantiate (base_image, new Vector3 (-752.0f + 128.0f * (i % 5), 370.0f - 120.0f * (i / 5), 0.0f), Quaternion.identity);
 				base_picture [i].transform.SetParent (base_image.transform.parent);
 				base_picture [i].GetComponent<Image> ().sprite = stage_image.pictures [i].sprite;
 				base_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (128, 120);
 			}
 			for (int i = 0; i < 20; i++) {
-				player_picture [i] = Instantiate (player_image, new Vector3 (-22.0f + 128.0f * (i % 5), 370.0f - 120.0f * (i / 5), 0.0f), Quaternion.identity) as GameObject;
+				player_picture [i] = Instantiate (player_image, new Vector3 (-22.0f + 128.0f * (i % 5), 370.0f - 120.0f * (i / 5), 0.0f), Quaternion.identity);
 				player_picture [i].transform.SetParent (player_image.transform.parent);
 				player_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (128, 120);
 				player_picture [i].name = "player";
@@ -184,7 +184,7 @@ public class MainGame : MonoBehaviour
 				}
 				random_flg [random_num] = true;
 				picture_num [i] = random_num;
-				random_picture [random_num] = Instantiate (player_image, new Vector3 (-750.0f + 168.0f * (random_num % 10), -180.0f - 140.0f * (random_num / 10), 0.0f), Quaternion.identity) as GameObject;
+				random_picture [random_num] = Instantiate (player_image, new Vector3 (-750.0f + 168.0f * (random_num % 10), -180.0f - 140.0f * (random_num / 10), 0.0f), Quaternion.identity);
 				random_picture [random_num].transform.SetParent (player_image.transform.parent);
 				random_picture [random_num].GetComponent<Image> ().sprite = stage_image.pictures [i].sprite;
 				random_picture [random_num].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (128, 120);
@@ -200,13 +200,13 @@ public class MainGame : MonoBehaviour
 			random_flg = new bool[25];
 			picture_num = new int[25];
 			for (int i = 0; i < 25; i++) {
-				base_picture [i] = Instantiate (base_image, new Vector3 (-752.0f + 128.0f * (i % 5), 370.0f - 96.0f * (i / 5), 0.0f), Quaternion.identity) as GameObject;
+				base_picture [i] = Instantiate (base_image, new Vector3 (-752.0f + 128.0f * (i % 5), 370.0f - 96.0f * (i / 5), 0.0f), Quaternion.identity);
 				base_picture [i].transform.SetParent (base_image.transform.parent);
 				base_picture [i].GetComponent<Image> ().sprite = stage_image.pictures [i].sprite;
 				base_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (128, 96);
 			}
 			for (int i = 0; i < 25; i++) {
-				player_picture [i] = Instantiate (player_image, new Vector3 (-22.0f + 128.0f * (i % 5), 370.0f - 96.0f * (i / 5), 0.0f), Quaternion.identity) as GameObject;
+				player_picture [i] = Instantiate (player_image, new Vector3 (-22.0f + 128.0f * (i % 5), 370.0f - 96.0f * (i / 5), 0.0f), Quaternion.identity);
 				player_picture [i].transform.SetParent (player_image.transform.parent);
 				player_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (128, 96);
 				player_picture [i].name = "player";
@@ -218,7 +218,7 @@ public class MainGame : MonoBehaviour
 				}
 				random_flg [random_num] = true;
 				picture_num [i] = random_num;
-				random_picture [random_num] = Instantiate (player_image, new Vector3 (-720.0f + 178.0f * (random_num % 9), -180.0f - 111f * (random_num / 9), 0.0f), Quaternion.identity) as GameObject;
+				random_picture [random_num] = Instantiate (player_image, new Vector3 (-720.0f + 178.0f * (random_num % 9), -180.0f - 111f * (random_num / 9), 0.0f), Quaternion.identity);
 				random_picture [random_num].transform.SetParent (player_image.transform.parent);
 				random_picture [random_num].GetComponent<Image> ().sprite = stage_image.pictures [i].sprite;
 				random_picture [random_num].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (128, 96);
@@ -234,13 +234,13 @@ public class MainGame : MonoBehaviour
 			random_flg = new bool[30];
 			picture_num = new int[30];
 			for (int i = 0; i < 30; i++) {
-				base_picture [i] = Instantiate (base_image, new Vector3 (-773.4f + 106.6f * (i % 6), 370.0f - 96.0f * (i / 6), 0.0f), Quaternion.identity) as GameObject;
+				base_picture [i] = Instantiate (base_image, new Vector3 (-773.4f + 106.6f * (i % 6), 370.0f - 96.0f * (i / 6), 0.0f), Quaternion.identity);
 				base_picture [i].transform.SetParent (base_image.transform.parent);
 				base_picture [i].GetComponent<Image> ().sprite = stage_image.pictures [i].sprite;
 				base_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (106.6f, 96);
 			}
 			for (int i = 0; i < 30; i++) {
-				player_picture [i] = Instantiate (player_image, new Vector3 (-43.4f + 106.6f * (i % 6), 370.0f - 96.0f * (i / 6), 0.0f), Quaternion.identity) as GameObject;
+				player_picture [i] = Instantiate (player_image, new Vector3 (-43.4f + 106.6f * (i % 6), 370.0f - 96.0f * (i / 6), 0.0f), Quaternion.identity);
 				player_picture [i].transform.SetParent (player_image.transform.parent);
 				player_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (106.6f, 96);
 				player_picture [i].name = "player";
@@ -253,7 +253,7 @@ public class MainGame : MonoBehaviour
 				}
 				random_flg [random_num] = true;
 				picture_num [i] = random_num;
-				random_picture [random_num] = Instantiate (player_image, new Vector3 (-830.0f + 176.6f * (random_num % 10), -180.0f - 111f * (random_num / 10), 0.0f), Quaternion.identity) as GameObject;
+				random_picture [random_num] = Instantiate (player_image, new Vector3 (-830.0f + 176.6f * (random_num % 10), -180.0f - 111f * (random_num / 10), 0.0f), Quaternion.identity);
 				random_picture [random_num].transform.SetParent (player_image.transform.parent);
 				random_picture [random_num].GetComponent<Image> ().sprite = stage_image.pictures [i].sprite;
 				random_picture [random_num].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (106.6f, 96);
@@ -269,13 +269,13 @@ public class MainGame : MonoBehaviour
 			random_flg = new bool[36];
 			picture_num = new int[36];
 			for (int i = 0; i < 36; i++) {
-				base_picture [i] = Instantiate (base_image, new Vector3 (-773.4f + 106.6f * (i % 6), 370.0f - 80.0f * (i / 6), 0.0f), Quaternion.identity) as GameObject;
+				base_picture [i] = Instantiate (base_image, new Vector3 (-773.4f + 106.6f * (i % 6), 370.0f - 80.0f * (i / 6), 0.0f), Quaternion.identity);
 				base_picture [i].transform.SetParent (base_image.transform.parent);
 				base_picture [i].GetComponent<Image> ().sprite = stage_image.pictures [i].sprite;
 				base_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (106.6f, 80);
 			}
 			for (int i = 0; i < 36; i++) {
-				player_picture [i] = Instantiate (player_image, new Vector3 (-43.4f + 106.6f * (i % 6), 370.0f - 80.0f * (i / 6), 0.0f), Quaternion.identity) as GameObject;
+				player_picture [i] = Instantiate (player_image, new Vector3 (-43.4f + 106.6f * (i % 6), 370.0f - 80.0f * (i / 6), 0.0f), Quaternion.identity);
 				player_picture [i].transform.SetParent (player_image.transform.parent);
 				player_picture [i].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (106.6f, 80);
 				player_picture [i].name = "player";
@@ -287,7 +287,7 @@ public class MainGame : MonoBehaviour
 				}
 				random_flg [random_num] = true;
 				picture_num [i] = random_num;
-				random_picture [random_num] = Instantiate (player_image, new Vector3 (-860.0f + 156.6f * (random_num % 12), -180.0f - 95.0f * (random_num / 12), 0.0f), Quaternion.identity) as GameObject;
+				random_picture [random_num] = Instantiate (player_image, new Vector3 (-860.0f + 156.6f * (random_num % 12), -180.0f - 95.0f * (random_num / 12), 0.0f), Quaternion.identity);
 				random_picture [random_num].transform.SetParent (player_image.transform.parent);
 				random_picture [random_num].GetComponent<Image> ().sprite = stage_image.pictures [i].sprite;
 				random_picture [random_num].GetComponent<Image> ().rectTransform.sizeDelta = new Vector2 (106.6f, 80);
