@@ -8,7 +8,7 @@ using Xunit;
 
 // Each test starts the game as a user does, in a folder of its own (its own PlayerPrefs.txt), types
 // commands and reads the screens that `show` prints.
-public class JobTests : IDisposable
+public class GameTests : IDisposable
 {
     readonly List<string> folders = new List<string>();
     const string ToStageSelect = "click StartButton\nwait 2.2\n";
