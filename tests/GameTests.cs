@@ -134,7 +134,7 @@ public class GameTests : IDisposable
         Assert.Contains("stage_canvas (-815, 0)", shows[1]);
         Assert.Contains("Stage11 (-300, 150)", shows[1]);
         Assert.Contains("stage_canvas (0, 0)", shows[2]);
-        // A press back during a slide on stops that slide and moves one page back from there.
+        // A back press during a slide stops that slide and moves one page back from there.
         Assert.Contains("stage_canvas (555, 0)", Shows(Play(ToStageSelect + "click PageNextButton\nwait 0.2\nclick PageBackButton\nwait 2\nshow"))[0]);
     }
 
